@@ -116,6 +116,6 @@ public class SCR_Counter : MonoBehaviour
                 break;
         }
         
-        StartCoroutine(weaponSCR.Repairing());
+        weaponSCR.Repair();
     }
 }
