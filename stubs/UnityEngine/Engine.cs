@@ -226,6 +226,8 @@ public class Texture : Object { }
 public class Material : Object
 {
     public Texture mainTexture;
+
+    public override string ToString() => name + " " + mainTexture;
 }
 
 public class Renderer : Component
