@@ -67,8 +67,12 @@ public static class PlayerLoop
         }
         object wait = coroutine.steps.Current;
         coroutine.realtime = wait is WaitForSecondsRealtime;
-        coroutine.time = coroutine.realtime ? realTime + ((WaitForSecondsRealtime)wait).seconds
-            : gameTime + (wait is WaitForSeconds seconds ? seconds.seconds : 0);
+        coroutine.time = wait switch
+        {
+            WaitForSecondsRealtime real => realTime + real.seconds,
+            WaitForSeconds game => gameTime + game.seconds,
+            _ => gameTime,
+        };
     }
 
     static List<T> Live<T>() => objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToList();

@@ -36,7 +36,8 @@ public class Object
         {
             foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
             {
-                if (field.GetValue(component) is Object[] array)
+                object value = field.GetValue(component);
+                if (value is Object[] array)
                 {
                     var mapped = (Object[])array.Clone();
                     for (int i = 0; i < mapped.Length; i++)
@@ -45,7 +46,7 @@ public class Object
                     }
                     field.SetValue(component, mapped);
                 }
-                else if (field.GetValue(component) is Object single)
+                else if (value is Object single)
                 {
                     field.SetValue(component, Map(single));
                 }
