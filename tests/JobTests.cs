@@ -76,6 +76,7 @@ public class JobTests
         Workshop.Run(0.1f);
         Assert.Equal(Smith.transform, weapon.transform.parent);
         Assert.True(Smith.icons[weapon.repairNeeded].activeSelf);
+        Assert.Equal(1, (weapon.transform.rotation * forward).magnitude, 3);
 
         Workshop.Press("Fire1");
         Workshop.Run(0.1f);
@@ -152,6 +153,8 @@ public class JobTests
         Workshop.Click("Menu", "ShowSettings", "true");
         SCR_Options options = Get<SCR_Options>("Options");
         TMP_Dropdown dropdown = Get<TMP_Dropdown>("Options");
+        Workshop.Click("Options", "Apply", null);
+        Assert.True(Screen.fullScreen);
         Assert.Equal(Screen.resolutions.Select(r => r.width + "x" + r.height), dropdown.options);
         Assert.Equal(Array.IndexOf(Screen.resolutions, Screen.currentResolution), dropdown.value);
 
@@ -249,6 +252,13 @@ public class RuleTests
         Assert.True(Manager.activeNPCs.Count >= 3);
         SCR_NPCMovement middle = Manager.activeNPCs[1], behind = Manager.activeNPCs[2];
         middle.npc.isDone = true;
+        var fixedUpdate = PlayerLoop.FindMethod(typeof(SCR_NPCMovement), "FixedUpdate", 0);
+        // Two physics steps a frame until the customer is gone.
+        while (PlayerLoop.objects.Contains(middle.gameObject))
+        {
+            fixedUpdate.Invoke(middle, null);
+            Workshop.Run(0.02f);
+        }
         Workshop.Run(5);
         Assert.DoesNotContain(middle, Manager.activeNPCs);
         Assert.Equal(2, behind.targetPoint);

@@ -43,7 +43,7 @@ static class Shop
         Walk("Horizontal", type - 1, 0.8f);
     }
 
-    // Takes the first customer's weapon, holds it, has it repaired and drops it at the customer: 4.6 to 8.4 s beside the hold.
+    // Serves the first customer, holding its weapon first: 4.6 to 8.4 s beside the hold.
     public static SCR_Weapon Serve(float hold)
     {
         SCR_Weapon weapon = TakeWeapon();

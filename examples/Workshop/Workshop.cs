@@ -78,10 +78,7 @@ public static class Workshop
         }
     }
 
-    static string Format(object value)
-    {
-        return value is IEnumerable list && value is not string ? "[" + string.Join(", ", list.Cast<object>()) + "]" : value?.ToString() ?? "null";
-    }
+    static string Format(object value) => value is IEnumerable list && value is not string ? "[" + string.Join(", ", list.Cast<object>()) + "]" : value?.ToString() ?? "null";
 
     static void Build(string scene)
     {
@@ -205,17 +202,14 @@ public static class Workshop
         GameObject panel = Make("Options", parent: menu.transform, active: false);
         SCR_Options options = panel.AddComponent<SCR_Options>();
         options.rDropdown = panel.AddComponent<TMP_Dropdown>();
-        var mixer = new AudioMixer { name = "Mixer" };
+        var mixer = new AudioMixer();
         options.music = new AudioMixerGroup { audioMixer = mixer };
         options.sfx = new AudioMixerGroup { audioMixer = mixer };
         menu.AddComponent<SCR_Pause>().options = panel;
         return menu;
     }
 
-    static GameObject[] Row(string name, int count, Transform parent)
-    {
-        return Enumerable.Range(0, count).Select(i => Make(name + i, 0, 2, 0, parent, false)).ToArray();
-    }
+    static GameObject[] Row(string name, int count, Transform parent) => Enumerable.Range(0, count).Select(i => Make(name + i, 0, 2, 0, parent, false)).ToArray();
 
     static GameObject Make(string name, float x = 0, float y = 0, float z = 0, Transform parent = null, bool active = true)
     {

@@ -75,8 +75,10 @@ public class SCR_NPCMovement : MonoBehaviour
             {
                 agent.destination = target.position;
 
-                gameManager.activeNPCs.Remove(this);
-                gameManager.ReShuffle(targetPoint);
+                if (gameManager.activeNPCs.Remove(this))
+                {
+                    gameManager.ReShuffle(targetPoint);
+                }
 
                 Destroy(weapon.gameObject);
                 Destroy(gameObject);

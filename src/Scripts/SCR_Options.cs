@@ -73,11 +73,11 @@ public class SCR_Options : MonoBehaviour
 
    public void Apply()
     {
-        QualitySettings.SetQualityLevel(PlayerPrefs.GetInt("Quality"));
+        QualitySettings.SetQualityLevel(PlayerPrefs.GetInt("Quality", QualitySettings.GetQualityLevel()));
 
         bool fs;
 
-        if (PlayerPrefs.GetInt("Fullscreen") == 1)
+        if (PlayerPrefs.GetInt("Fullscreen", Screen.fullScreen ? 1 : 0) == 1)
         {
             Screen.fullScreen = true;
             fs = true;
@@ -88,7 +88,7 @@ public class SCR_Options : MonoBehaviour
             fs = false;
         }
 
-        Resolution selectedResolution = resolutions[PlayerPrefs.GetInt("Resolution")];
+        Resolution selectedResolution = resolutions[PlayerPrefs.GetInt("Resolution", rDropdown.value)];
 
         Screen.SetResolution(selectedResolution.width, selectedResolution.height, fs);
 

@@ -172,7 +172,7 @@ public class SCR_Player : MonoBehaviour
         {
             weapon.transform.SetParent(transform);
             weapon.GetComponent<Rigidbody>().isKinematic = true;
-            weapon.transform.rotation = new Quaternion(0, 0, 0, 0);
+            weapon.transform.rotation = Quaternion.identity;
             foreach (BoxCollider box in weapon.GetComponentsInChildren<BoxCollider>())
             {
                 box.enabled = false;

@@ -286,7 +286,7 @@ public static class PlayerPrefs
     public static void SetInt(string key, int value) => values[key] = value;
     public static void SetFloat(string key, float value) => values[key] = value;
 
-    public static int GetInt(string key) => (int)values.GetValueOrDefault(key);
+    public static int GetInt(string key, int defaultValue = 0) => (int)values.GetValueOrDefault(key, defaultValue);
     public static float GetFloat(string key) => values.GetValueOrDefault(key);
 }
 

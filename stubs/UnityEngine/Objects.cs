@@ -13,15 +13,9 @@ public class Object
 
     public override string ToString() => name ?? GetType().Name;
 
-    public static void Destroy(Object obj)
-    {
-        PlayerLoop.destroyed.Add((GameObject)obj);
-    }
+    public static void Destroy(Object obj) => PlayerLoop.destroyed.Add((GameObject)obj);
 
-    public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
-    {
-        return Instantiate(original, position, rotation, null);
-    }
+    public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation) => Instantiate(original, position, rotation, null);
 
     // Copies the hierarchy; references to objects inside it point at the copy's, then Awake runs.
     public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation, Transform parent)
@@ -100,10 +94,7 @@ public class GameObject : Object
     public bool activeSelf => active;
     public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
-    public void SetActive(bool value)
-    {
-        active = value;
-    }
+    public void SetActive(bool value) => active = value;
 
     public T AddComponent<T>() where T : Component, new()
     {
@@ -115,15 +106,9 @@ public class GameObject : Object
     public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
     public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
-    public T[] GetComponentsInChildren<T>()
-    {
-        return components.OfType<T>().Concat(transform.children.SelectMany(c => c.gameObject.GetComponentsInChildren<T>())).ToArray();
-    }
+    public T[] GetComponentsInChildren<T>() => components.OfType<T>().Concat(transform.children.SelectMany(c => c.gameObject.GetComponentsInChildren<T>())).ToArray();
 
-    public static GameObject FindGameObjectWithTag(string tag)
-    {
-        return PlayerLoop.objects.FirstOrDefault(o => o.tag == tag && o.activeInHierarchy);
-    }
+    public static GameObject FindGameObjectWithTag(string tag) => PlayerLoop.objects.FirstOrDefault(o => o.tag == tag && o.activeInHierarchy);
 }
 
 public class Component : Object
@@ -179,15 +164,9 @@ public class Transform : Component
         rotation = oldRotation;
     }
 
-    public void LookAt(Transform target)
-    {
-        rotation = Quaternion.LookRotation(target.position - position);
-    }
+    public void LookAt(Transform target) => rotation = Quaternion.LookRotation(target.position - position);
 
-    public void Translate(float x, float y, float z)
-    {
-        position += rotation * new Vector3(x, y, z);
-    }
+    public void Translate(float x, float y, float z) => position += rotation * new Vector3(x, y, z);
 }
 
 public class MonoBehaviour : Component
@@ -195,10 +174,7 @@ public class MonoBehaviour : Component
     internal bool awoken;
     internal bool started;
 
-    public static void print(object message)
-    {
-        Console.WriteLine(message);
-    }
+    public static void print(object message) => Console.WriteLine(message);
 
     public void StartCoroutine(IEnumerator routine)
     {
@@ -207,15 +183,9 @@ public class MonoBehaviour : Component
         PlayerLoop.Step(coroutine);
     }
 
-    public void StopAllCoroutines()
-    {
-        PlayerLoop.coroutines.RemoveAll(c => c.owner == this);
-    }
+    public void StopAllCoroutines() => PlayerLoop.coroutines.RemoveAll(c => c.owner == this);
 
-    public void Invoke(string methodName, float time)
-    {
-        PlayerLoop.invokes.Add((this, methodName, PlayerLoop.gameTime + time));
-    }
+    public void Invoke(string methodName, float time) => PlayerLoop.invokes.Add((this, methodName, PlayerLoop.gameTime + time));
 }
 
 public record WaitForSeconds(float seconds);
