@@ -159,7 +159,7 @@ public class SCR_Player : MonoBehaviour
 
         rb.velocity = movement * speed;
 
-        if (movement != new Vector3(0, 0, 0))
+        if (movement != Vector3.zero)
         {
             faceDirection = Quaternion.LookRotation(movement);
             transform.rotation = Quaternion.Slerp(transform.rotation, faceDirection, Time.deltaTime * rSpeed);
