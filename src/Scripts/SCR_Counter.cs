@@ -5,7 +5,7 @@ public class SCR_Counter : MonoBehaviour
     SCR_GameManager gameManager;
     public int counterType;
     bool bWeapon;
-    int weaponID;
+    int repairNeeded;
     Transform weapon;
     SCR_Weapon weaponSCR;
 
@@ -32,11 +32,11 @@ public class SCR_Counter : MonoBehaviour
             {
                 weapon = other.transform;
                 weaponSCR = weapon.GetComponent<SCR_Weapon>();
-                weaponID = weaponSCR.repairNeeded;
+                repairNeeded = weaponSCR.repairNeeded;
 
                 if(!weaponSCR.bRepaired)
                 {
-                    if(weaponID == counterType)
+                    if(repairNeeded == counterType)
                     {
                         bWeapon = true;
                         PlaceOnCounter();
